@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Product class.
+/// </summary>
+public enum ProductClass
+{
+	None,
+	Prop,
+	Moto,
+	Road,
+	RoadOne,
+	RoadAll
+}
