@@ -36,11 +36,8 @@ public class CheckForUpdates : MonoBehaviour {
 	private static void GetVersion() {
 		WebClient wc = new WebClient(); 
 		wc.Encoding = Encoding.UTF8;
-		string xmlText = wc.DownloadString(uriString);
-		if (xmlText[0] >= 0xEF || xmlText[0] == 0) {
-			xmlText = xmlText.Substring(1);
-		}
-		CheckVersion(xmlText);
+		wc.DownloadStringCompleted += wc_OpenReadCompleted;
+		wc.DownloadStringAsync(new System.Uri(uriString));
 	}
 	
 	private static void wc_OpenReadCompleted(object sender, DownloadStringCompletedEventArgs e) {
