@@ -83,3 +83,70 @@ public static class Game
 		get { return GameObject.Find("GameSounds").GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip == null ? "" : s.clip.name); }
 	}
 }
+
+/// <summary>Drives the player's moto in a race as a person would: tilting the phone toward the road ahead.</summary>
+public static class Driver
+{
+	public static Transform Moto { get { return GameDeployment.playerMoto.transform; } }
+
+	/// <summary>Steers for some seconds of game time; stops early when the until test holds.</summary>
+	public static void Drive(float seconds, System.Func<bool> until = null)
+	{
+		int frames = (int)(seconds / Engine.frameTime);
+		for (int i = 0; i < frames && (until == null || !until()); i++)
+		{
+			if (GameDeployment.playerMoto != null) Input.acceleration = new Vector3(Tilt(), 0f, 0f);
+			Engine.Frame();
+		}
+	}
+
+	/// <summary>Where to head for instead of the road ahead, if anywhere.</summary>
+	public static System.Func<Vector3?> target;
+
+	static float Tilt()
+	{
+		Vector3? goal = target == null ? null : target();
+		if (goal.HasValue)
+		{
+			Vector3 to = goal.Value - Moto.position;
+			return Mathf.Clamp(Mathf.DeltaAngle(Moto.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg) / 20f, -0.5f, 0.5f);
+		}
+		RoadAttribute road = StaticConfig.Road[Config.selectedRoad];
+		Vector3 centre = road.SmallMapPosition;
+		centre.y = 0f;
+		float radius = Vector3.Distance(road.HeadmostMotoPosition, centre);
+		Vector3 p = Moto.position - centre;
+		float a = Mathf.Atan2(p.z, p.x) + 15f / radius;
+		Vector3 ahead = centre + new Vector3(Mathf.Cos(a), 0f, Mathf.Sin(a)) * radius - Moto.position;
+		float error = Mathf.DeltaAngle(Moto.eulerAngles.y, Mathf.Atan2(ahead.x, ahead.z) * Mathf.Rad2Deg);
+		return Mathf.Clamp(error / 20f, -0.5f, 0.5f);
+	}
+
+	/// <summary>Taps a button of the race screen while steering on.</summary>
+	public static void Press(string button)
+	{
+		Vector2? p = Commands.Find(button);
+		Assert.True(p.HasValue, "no button " + button);
+		GUI.QueueEvent(EventType.MouseDown, p.Value);
+		GUI.QueueEvent(EventType.MouseUp, p.Value);
+		Drive(0.1f);
+	}
+
+	public static void ToTheStart() { Drive(10f, () => MotoAI.GameStarted); }
+	public static void ToTheEnd() { Drive(150f, () => Game.Pages.Contains("GUIGameOver")); }
+
+	/// <summary>From a new start: gravity mode on, first moto, the road by its index, then the start lights.</summary>
+	public static void StartRace(int road)
+	{
+		target = null;
+		PlayerPrefs.SetInt("isGravityMode", 1);
+		PlayerPrefs.SetInt("selectedRoad", road);
+		PlayerPrefs.SetInt("roadLockStatus", (1 << (road + 1)) - 1);
+		PlayerPrefs.Save();
+		Game.Restart();
+		Game.Tap("btnGoStyle");
+		Game.Tap("car_btn_choose_normal");
+		Game.Tap("car_btn_choose_normal");
+		Assert.Equal(new[] { "GUIMainPage" }, Game.Pages);
+	}
+}
