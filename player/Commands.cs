@@ -23,12 +23,12 @@ public static class Commands
 		Run(settleSeconds);
 	}
 
-	/// <summary>The centre of the button last drawn with that background (its name or the last part of its path).</summary>
+	/// <summary>The centre of the first button drawn with that background (its name or the last part of its path).</summary>
 	public static Vector2? Find(string name)
 	{
 		Vector2? found = null;
 		foreach (Drawn d in GUI.drawn)
-			if (d.kind == "button" && (d.text == name || ShortName(d.text) == name)) found = d.rect.center;
+			if (!found.HasValue && d.kind == "button" && (d.text == name || ShortName(d.text) == name)) found = d.rect.center;
 		return found;
 	}
 
