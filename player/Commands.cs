@@ -10,10 +10,17 @@ public static class Commands
 	/// <summary>Game time that each input command lets run after it, so that its result shows.</summary>
 	public const float settleSeconds = 0.5f;
 
+	/// <summary>Real milliseconds each frame waits, so that work on other threads (the update check) lands.</summary>
+	public static int frameSleep;
+
 	public static void Run(float seconds)
 	{
 		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.frameTime));
-		for (int i = 0; i < frames && !Application.hasQuit; i++) Engine.Frame();
+		for (int i = 0; i < frames && !Application.hasQuit; i++)
+		{
+			Engine.Frame();
+			if (frameSleep > 0) System.Threading.Thread.Sleep(frameSleep);
+		}
 	}
 
 	public static void Tap(Vector2 p)

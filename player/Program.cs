@@ -7,6 +7,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Commands.frameSleep = 2;
 		SceneBuilder.Build();
 		Commands.Run(Commands.settleSeconds);
 		Console.Write(Commands.Describe());

@@ -21,6 +21,8 @@ public static class Game
 	{
 		RestoreStatics();
 		Debug.print = false;
+		// The update check never leaves this machine: without a test's own server, it meets a closed port.
+		if (!(System.Net.WebRequest.DefaultWebProxy is System.Net.WebProxy)) System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:9");
 		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "motogp-tests.prefs");
 		File.Delete(PlayerPrefs.path);
 		Restart();
