@@ -71,7 +71,8 @@ public class OnlineTests
 		using (UpdateServer server = new UpdateServer(newer))
 		{
 			Game.Start();
-			AwaitCheck(() => !string.IsNullOrEmpty(PlayerPrefs.GetString("lastShowUpdatesTime")));
+			AwaitCheck(() => CheckForUpdates.hasNewVersion);
+			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("lastShowUpdatesTime")));
 			Assert.Equal("GET http://updates.example/update/moto_gp_update.xml HTTP/1.1", server.requests.Single());
 			Assert.Contains("New version", Game.Labels);
 			Assert.Contains("New road\nFixes", Game.Labels);

@@ -307,11 +307,5 @@ namespace UnityEngine
 					DestroyNow(d.Key);
 				}
 		}
-
-		/// <summary>Sends OnApplicationPause to every live script, as the phone does when the app goes to the background.</summary>
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (Component c in LiveComponents()) Call(c, "OnApplicationPause", paused);
-		}
 	}
 }

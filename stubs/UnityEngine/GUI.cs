@@ -63,7 +63,6 @@ namespace UnityEngine
 		static List<Event> events = new List<Event>();
 		static Vector2 pressPosition;
 		static Vector2 offset;
-		static bool inWindow;
 		static EventType realType;
 		static List<KeyValuePair<Rect, Action>> windows = new List<KeyValuePair<Rect, Action>>();
 		internal static bool modalShown, modalThisPass;
@@ -98,12 +97,10 @@ namespace UnityEngine
 				onGUI();
 				foreach (KeyValuePair<Rect, Action> w in windows)
 				{
-					inWindow = true;
 					offset = new Vector2(w.Key.x, w.Key.y);
 					if (e.type != EventType.Used) e.type = realType;
 					w.Value();
 					offset = Vector2.zero;
-					inWindow = false;
 				}
 				modalShown = modalThisPass;
 				if (e.type == EventType.Repaint || realType == EventType.Repaint) drawn = drawing;

@@ -55,24 +55,19 @@ namespace UnityEngine
 		internal static bool inFixed;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount;
-		public static float realtimeSinceStartup;
 
 		public static float time { get { return gameTime; } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
 
 		internal static void Reset()
 		{
-			gameTime = frameDelta = realtimeSinceStartup = 0f;
+			gameTime = frameDelta = 0f;
 			timeScale = 1f;
-			frameCount = 0;
 			inFixed = false;
 		}
 
 		internal static void BeginFrame(float dt)
 		{
-			frameCount++;
-			realtimeSinceStartup += dt;
 			frameDelta = dt * timeScale;
 			gameTime += frameDelta;
 			Input.BeginFrame();

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public Vector3 centerOfMass;
-		public float mass = 1f;
 		public bool isKinematic;
 		public bool useGravity = true;
 		public void AddForce(Vector3 force) { }

@@ -14,7 +14,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Application
@@ -102,11 +101,6 @@ namespace UnityEngine
 			int i;
 			return int.TryParse(GetString(key, null), out i) ? i : defaultValue;
 		}
-		public static float GetFloat(string key, float defaultValue)
-		{
-			float f;
-			return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : defaultValue;
-		}
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string defaultValue)
 		{
@@ -114,9 +108,7 @@ namespace UnityEngine
 			lock (sync) return Data.TryGetValue(key, out v) ? v : defaultValue;
 		}
 		public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { lock (sync) Data[key] = value ?? string.Empty; }
-		public static void DeleteKey(string key) { lock (sync) Data.Remove(key); }
 		public static void DeleteAll() { lock (sync) Data.Clear(); }
 
 		public static void Save()
