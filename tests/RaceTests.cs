@@ -37,6 +37,9 @@ public class RaceTests
 		Assert.Contains("1/2", Game.Labels);
 		Assert.DoesNotContain("00:00.00", Game.Labels);
 		Assert.True(MotoControl.SpeedMS > 60f);
+		Transform camera = Camera.main.transform;
+		Assert.InRange(Driver.Moto.InverseTransformPoint(camera.position).z, -14f, -6f);
+		Assert.True(camera.position.y > Driver.Moto.position.y + 3f);
 		List<string> hud = Game.Labels.ToList();
 		Assert.True(int.Parse(hud[hud.IndexOf("km/h") - 1]) > 60);
 		Assert.Contains(hud[hud.IndexOf("km/h") + 1], new[] { "3", "4", "5" });
@@ -109,6 +112,40 @@ public class RaceTests
 		Driver.Drive(6f);
 		Assert.True(Nitrogen.leftTime < 0f);
 		Assert.True(MotoControl.SpeedMS < max + 6f);
+	}
+
+	[Fact]
+	public void ASpeedRibbonDrivenThroughBoosts()
+	{
+		Game.Start();
+		Driver.StartRace(0);
+		Driver.ToTheStart();
+		Driver.Drive(3f);
+		Driver.target = () =>
+		{
+			Vector3 ahead = GameDeployment.objRoad.GetComponentsInChildren<SpeedRibbon>().Select(r => r.transform.position)
+				.Where(p => Driver.Moto.InverseTransformPoint(p).z > 3f).OrderBy(p => Vector3.Distance(p, Driver.Moto.position)).FirstOrDefault();
+			return ahead == Vector3.zero ? (Vector3?)null : ahead;
+		};
+		Driver.Drive(40f, () => Nitrogen.leftTime > 0f);
+		Assert.True(Nitrogen.leftTime > 0f);
+		Assert.Equal(3, PlayerPrefs.GetInt("nitrogenCount"));
+	}
+
+	[Fact]
+	public void ComputerMotosFireAtALeadingPlayerWithADangerHint()
+	{
+		Game.Start();
+		Driver.StartRace(0);
+		Driver.ToTheStart();
+		for (int i = 0; i < 3; i++)
+		{
+			Driver.Press("playBtnNitrogenStyle");
+			Driver.Drive(6.5f);
+		}
+		Driver.Drive(30f, () => GUI.drawn.Any(d => d.text == "play_dangerous1"));
+		Assert.True(Missile.isComputerMissileAlive && Missile.isAfterPlayer);
+		Assert.StartsWith("missile_ComputerMoto_", GameObject.FindGameObjectsWithTag("Missile").Single().name);
 	}
 
 	[Fact]
