@@ -8,7 +8,8 @@ public class RaceTests
 {
 	static IEnumerable<ComputerMoto> Computers { get { return GameObject.FindGameObjectsWithTag("ComputerMoto").Select(g => g.GetComponent<ComputerMoto>()); } }
 
-	static void WinRoadOne()
+	// Road 1 with the three stored nitrogen boosts used at the start: the player takes the lead.
+	static void BoostAway()
 	{
 		Game.Start();
 		Driver.StartRace(0);
@@ -18,6 +19,11 @@ public class RaceTests
 			Driver.Press("playBtnNitrogenStyle");
 			Driver.Drive(6.5f);
 		}
+	}
+
+	static void WinRoadOne()
+	{
+		BoostAway();
 		Driver.ToTheEnd();
 		Assert.Equal(1, MotoAI.PlayerPosition);
 	}
@@ -135,14 +141,7 @@ public class RaceTests
 	[Fact]
 	public void ComputerMotosFireAtALeadingPlayerWithADangerHint()
 	{
-		Game.Start();
-		Driver.StartRace(0);
-		Driver.ToTheStart();
-		for (int i = 0; i < 3; i++)
-		{
-			Driver.Press("playBtnNitrogenStyle");
-			Driver.Drive(6.5f);
-		}
+		BoostAway();
 		Driver.Drive(30f, () => GUI.drawn.Any(d => d.text == "play_dangerous1"));
 		Assert.True(Missile.isComputerMissileAlive && Missile.isAfterPlayer);
 		Assert.StartsWith("missile_ComputerMoto_", GameObject.FindGameObjectsWithTag("Missile").Single().name);

@@ -93,7 +93,7 @@ namespace UnityEngine
 				Event.current = e;
 				windows.Clear();
 				modalThisPass = false;
-				if (e.type == EventType.Repaint) drawing = new List<Drawn>();
+				if (realType == EventType.Repaint) drawing = new List<Drawn>();
 				onGUI();
 				foreach (KeyValuePair<Rect, Action> w in windows)
 				{
@@ -103,7 +103,7 @@ namespace UnityEngine
 					offset = Vector2.zero;
 				}
 				modalShown = modalThisPass;
-				if (e.type == EventType.Repaint || realType == EventType.Repaint) drawn = drawing;
+				if (realType == EventType.Repaint) drawn = drawing;
 			}
 			Event.current = null;
 		}
