@@ -117,13 +117,22 @@ public class PurchaseTests
 		Assert.Equal(5, PlayerPrefs.GetInt("motoLockStatus"));
 		Assert.Contains(string.Format(Language.buyMotoScuess, StaticConfig.Moto[2].Name), Game.Labels);
 
-		Assert.Contains("Road_3", Succeed(StaticConfig.Road[3]));
-		Assert.Equal(1 | 8, PlayerPrefs.GetInt("roadLockStatus"));
-		Assert.Contains(string.Format(Language.buyRoadScuess, StaticConfig.Road[3].Name), Game.Labels);
+		// Bought while select road shows them: the road's description loses its unlock sentence.
+		Game.Tap("btnOKStyle");
+		Game.Tap("btnGoStyle");
+		Game.Tap("car_btn_choose_normal");
+		Game.Do("tap 1084 266");
+		Assert.Contains("Road_1", Succeed(StaticConfig.Road[1]));
+		Assert.Equal(1 | 2, PlayerPrefs.GetInt("roadLockStatus"));
+		Assert.Contains(string.Format(Language.buyRoadScuess, StaticConfig.Road[1].Name), Game.Labels);
+		Assert.Contains(StaticConfig.Road[1].Description.Split('\n')[0], Game.Labels);
 
+		Game.Tap("btnOKStyle");
+		Game.Do("tap 1084 266");
 		Assert.Contains("Road_88", Succeed(StaticConfig.RoadAll));
 		Assert.Equal((1 << StaticConfig.roadCount) - 1, PlayerPrefs.GetInt("roadLockStatus"));
 		Assert.Contains(Language.buyAllRoadScuess, Game.Labels);
+		Assert.Contains(StaticConfig.Road[2].Description.Split('\n')[0], Game.Labels);
 
 		Assert.Contains("Props_5", Succeed(StaticConfig.Prop[4]));
 		Assert.Equal(3 + StaticConfig.Prop[4].NitrogenCount, PlayerPrefs.GetInt("nitrogenCount"));

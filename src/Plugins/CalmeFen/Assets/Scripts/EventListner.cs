@@ -44,6 +44,7 @@ public class EventListener : MonoBehaviour
 				Config.roadLockStatus |= 1 << (product.Index & 0x1f);
 				GUIShowInfo.Show(string.Format(Language.buyRoadScuess, product.Name), true);
 				GameDataSys.SetInt(GameDataKey.roadLockStatus.ToString(), Config.roadLockStatus);
+				GUISelectRoad.UnlockedRoad();
 				
 				break;
 			}
@@ -58,6 +59,7 @@ public class EventListener : MonoBehaviour
 				GameDataSys.SetInt(GameDataKey.roadLockStatus.ToString(), Config.roadLockStatus);
 				
 				GUIShowInfo.Show(Language.buyAllRoadScuess, true);
+				GUISelectRoad.UnlockedRoad();
 				
 				break;
 			}
