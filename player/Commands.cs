@@ -79,6 +79,11 @@ public static class Commands
 				return null;
 			case "touch": Touch(new Vector2(F(w[1]), F(w[2])), F(w[3])); return null;
 			case "tilt": Input.acceleration = new Vector3(F(w[1]), 0f, 0f); Run(Engine.frameTime); return null;
+			case "background":
+			case "foreground":
+				Engine.ApplicationPause(w[0] == "background");
+				Run(settleSeconds);
+				return null;
 			case "offline": Application.internetReachability = NetworkReachability.NotReachable; return null;
 			case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; return null;
 			case "quit": Application.Quit(); return null;

@@ -198,6 +198,33 @@ public class RaceTests
 		Assert.Null(GameObject.Find("PlayerMoto"));
 	}
 
+	[Fact]
+	public void TheBackgroundPausesTheRaceOrWithTheBuyDialogOpenOnlyTheAudio()
+	{
+		Game.Start();
+		PlayerPrefs.SetInt("missileCount", 0);
+		Driver.StartRace(0);
+		Driver.ToTheStart();
+		Driver.Drive(2f);
+		Game.Do("background");
+		Assert.Contains("pause_btn_jixu_normal", Game.Buttons);
+		float time = MotoAI.SpendTime;
+		Driver.Drive(1f);
+		Assert.Equal(time, MotoAI.SpendTime);
+		Game.Do("foreground");
+		Assert.True(AudioListener.pause);
+		Driver.Press("pause_btn_jixu_normal");
+		Driver.Drive(1f);
+		Assert.True(MotoAI.SpendTime > time);
+
+		Driver.Press("playBtnMissileStyle");
+		Assert.Contains("buy_btn_close", Game.Buttons);
+		AudioListener.pause = false;
+		Game.Do("background");
+		Assert.True(AudioListener.pause);
+		Assert.DoesNotContain("pause_btn_jixu_normal", Game.Buttons);
+	}
+
 	static void RaceAgain()
 	{
 		Driver.ToTheStart();

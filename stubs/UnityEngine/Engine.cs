@@ -307,5 +307,12 @@ namespace UnityEngine
 					DestroyNow(d.Key);
 				}
 		}
+
+		/// <summary>Sends OnApplicationPause to the scripts of the active objects, as the phone does when the app goes to the background or comes back.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (Component c in LiveComponents())
+				if (c is MonoBehaviour) Call(c, "OnApplicationPause", paused);
+		}
 	}
 }
