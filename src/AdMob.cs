@@ -79,9 +79,14 @@ public class AdMob : MonoBehaviour
         Debug.Log("test:displayInterstital a");
 
         //延迟fSeconds秒以后显示插页广告
-        instance.Invoke("displayInterstital", fSeconds);
+        instance.Invoke("displayInterstitalInvoked", fSeconds);
 
         Debug.Log("test:displayInterstital over");
+    }
+
+    void displayInterstitalInvoked()
+    {
+        displayInterstital();
     }
 
     /// <summary>

@@ -95,9 +95,36 @@ public class RaceTests
 		Assert.NotNull(GameObject.Find("missile_Player"));
 		Driver.Drive(6f, () => Computers.Any(c => c.WheelF.brakeTorque >= 100f));
 		ComputerMoto hit = Computers.First(c => c.WheelF.brakeTorque >= 100f);
+		Assert.True(AI(hit).IsBombing);
 		float speed = hit.rigidbody.velocity.magnitude;
 		Driver.Drive(0.5f);
 		Assert.True(hit.rigidbody.velocity.magnitude < speed - 2f);
+	}
+
+	static MotoAI AI(Component moto)
+	{
+		return (MotoAI)moto.GetType().GetField("motoAI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(moto);
+	}
+
+	[Fact]
+	public void AMotoTurnedAwayFromTheRoadEitherWayIsTurnedBack()
+	{
+		Game.Start();
+		Driver.StartRace(0);
+		Driver.ToTheStart();
+		Driver.Drive(3f);
+		foreach (Component moto in new Component[] { Driver.Moto.GetComponent<MotoControl>(), Computers.First() })
+			foreach (float turn in new[] { 150f, -150f })
+			{
+				MotoAI ai = AI(moto);
+				float heading = moto.transform.eulerAngles.y;
+				moto.transform.rotation = Quaternion.Euler(0f, heading + turn, 0f);
+				Driver.Drive(0.5f, () => ai.IsMotoReversed);
+				Driver.Drive(0.5f, () => !ai.IsMotoReversed);
+				Assert.True(ai.IsMotoReversed);
+				Driver.Drive(8f, () => !ai.IsMotoReversed);
+				Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(moto.transform.eulerAngles.y, heading)), 0f, 40f);
+			}
 	}
 
 	[Fact]

@@ -150,7 +150,7 @@ public class MotoAI
         }
         set
         {
-            this.isBombing = false;
+            this.isBombing = value;
             this.fStopedTime = 0;
         }
     }
@@ -1025,7 +1025,7 @@ public class MotoAI
                 }
             }
         }
-		else if(relativeDirection > 20)
+		else if(Mathf.Abs(relativeDirection) > 20)
 		{// 计算车身水平向后倒转和车身垂直归位同时入口，以及车身垂直归位入口放在玩家端处理部分
 			currentMoto.rotation = Quaternion.Lerp(
                 currentMoto.rotation,
@@ -1192,7 +1192,7 @@ public class MotoAI
 		else
 		{
 			brakeValue = 0;
-            if (relativeDirection > 20)
+            if (Mathf.Abs(relativeDirection) > 20)
             {
                 torqueValue = 0.1f;
                 brakeValue = 100f;

@@ -282,7 +282,9 @@ namespace UnityEngine
 				if (inv.Item3 <= Time.time)
 				{
 					invokes.Remove(inv);
-					if (!inv.Item1.destroyed) Call(inv.Item1, inv.Item2, NoArg);
+					MethodInfo m = Method(inv.Item1.GetType(), inv.Item2);
+					// Unity's Invoke calls no static method.
+					if (!inv.Item1.destroyed && m != null && !m.IsStatic) Call(inv.Item1, inv.Item2, NoArg);
 				}
 
 			foreach (string phase in new[] { "Update", "LateUpdate" })
