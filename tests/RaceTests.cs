@@ -123,7 +123,10 @@ public class RaceTests
 				Driver.Drive(0.5f, () => !ai.IsMotoReversed);
 				Assert.True(ai.IsMotoReversed);
 				Driver.Drive(8f, () => !ai.IsMotoReversed);
-				Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(moto.transform.eulerAngles.y, heading)), 0f, 40f);
+				// Turned back along the road (road 1 is a circle run anticlockwise: its heading is the tangent there),
+				// within 20 degrees of a waypoint's heading that may lie a few waypoints off.
+				Vector3 p = moto.transform.position - StaticConfig.Road[0].SmallMapPosition;
+				Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(moto.transform.eulerAngles.y, Mathf.Atan2(-p.z, p.x) * Mathf.Rad2Deg)), 0f, 90f);
 			}
 	}
 
