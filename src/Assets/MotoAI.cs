@@ -292,7 +292,7 @@ public class MotoAI
 
             PropBox.lastPropTime = Time.time - PropBox.propRemanentSeconds;
             PropBox.propRemanentSeconds = 0;
-            this.nextComputerMissileTime = Time.time + Random.Range(8f, 16f); ;
+            this.nextComputerMissileTime = Time.time + Random.Range(8f, 16f);
 		}
 		else if (this.currentMoto.tag == "ComputerMoto")
 		{
@@ -406,7 +406,7 @@ public class MotoAI
             endPosition = pointCountPerCycle * totalCircleCount;
         }
         float radiusX = Random.Range(1f, 3f); // 最大偏移距离二倍
-        float refinedAngle = 3.1415927f / Random.Range(1.5f, 4f);
+        float refinedAngle = Mathf.PI / Random.Range(1.5f, 4f);
 
         float rotationAngle = (Random.Range(-100, 100) > 0 ? 0 : Mathf.PI);
 						

@@ -172,7 +172,7 @@ public class Missile : MonoBehaviour
 		{
 			if (Overshield.leftTime <= 0f)
 			{
-				((MotoControl)obj.transform.parent.parent.GetComponent<MotoControl>()).SendMessage("Bomb");
+				obj.transform.parent.parent.GetComponent<MotoControl>().SendMessage("Bomb");
 			}
 			else
 			{
@@ -181,7 +181,7 @@ public class Missile : MonoBehaviour
 		}
 		else
 		{
-			((ComputerMoto)obj.transform.parent.parent.GetComponent<ComputerMoto>()).SendMessage("Bomb");
+			obj.transform.parent.parent.GetComponent<ComputerMoto>().SendMessage("Bomb");
 		}
 		
 		//影响范围内所有Moto都会收到影响.
@@ -194,7 +194,7 @@ public class Missile : MonoBehaviour
 				{
 					if (Overshield.leftTime <= 0f)
 					{
-						((MotoControl)col.transform.parent.parent.GetComponent<MotoControl>()).SendMessage("Bomb");
+						col.transform.parent.parent.GetComponent<MotoControl>().SendMessage("Bomb");
 					}
 					else
 					{
@@ -211,7 +211,7 @@ public class Missile : MonoBehaviour
 				{
 					if (colName != obj.transform.parent.parent.name)
 					{
-						((ComputerMoto)col.transform.parent.parent.GetComponent<ComputerMoto>()).SendMessage("Bomb");
+						col.transform.parent.parent.GetComponent<ComputerMoto>().SendMessage("Bomb");
 					}
 				}	
 			}

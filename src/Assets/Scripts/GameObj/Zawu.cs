@@ -18,10 +18,10 @@ public class Zawu : MonoBehaviour
 	{
 		switch (zawuType) {
 		case ZawuType.Fengche:
-			transform.Rotate (0.0f, 0.0f, (float)(Random.Range (0, 90)));
+			transform.Rotate (0.0f, 0.0f, Random.Range (0, 90));
 			break;
 		case ZawuType.FengcheReverse:
-			transform.Rotate (0.0f, 0.0f, (float)(Random.Range (0, 90)));
+			transform.Rotate (0.0f, 0.0f, Random.Range (0, 90));
 			break;
 		case ZawuType.Qiqiu:
 			int rand = QiqiuIndex++ % 3 + 1;

@@ -114,7 +114,7 @@ public class GUIGameOver : MonoBehaviour
 		
 		weiwangStyle.font = font; //Font
 		weiwangStyle.fontSize = (int)(46 * GUIConfig.scalingY);
-		weiwangStyle.normal.textColor = new Color(1, 0.68235296f, 0);
+		weiwangStyle.normal.textColor = new Color(1, 174f / 255f, 0);
 		weiwangStyle.fontStyle = FontStyle.Bold;
 		weiwangStyle.alignment = TextAnchor.MiddleCenter; //文字位置为第五个，居中位置
 	}
@@ -131,7 +131,7 @@ public class GUIGameOver : MonoBehaviour
 		firstPlaceAlpha = 1f;
 		firstPlaceAlphaIncrease = false;
 		
-		screenCenter = new Vector2((int)(Screen.width / 2), (int)(Screen.height / 2));
+		screenCenter = new Vector2(Screen.width / 2, Screen.height / 2);
 		
 		gameover_bgRect = new Rect(0, 0,  Screen.width, Screen.height);
 		gameover_logoRect = new Rect(Screen.width * 0.5f - gameover_logo.width * GUIConfig.scalingX / 2f, 44 * GUIConfig.scalingY, gameover_logo.width * GUIConfig.scalingX, gameover_logo.height * GUIConfig.scalingY);
@@ -255,7 +255,7 @@ public class GUIGameOver : MonoBehaviour
 			}
 		}
 		
-		spendTime = string.Format("{0:00}:{1:00}.{2:00}", (int)(MotoAI.SpendTime / 60), (int)(MotoAI.SpendTime % 60), (int)((MotoAI.SpendTime * 100) % 100)); ;
+		spendTime = string.Format("{0:00}:{1:00}.{2:00}", (int)(MotoAI.SpendTime / 60), (int)(MotoAI.SpendTime % 60), (int)((MotoAI.SpendTime * 100) % 100));
 		
 		currWeiwang = 0;
 		
