@@ -36,11 +36,11 @@ public class CheckForUpdates : MonoBehaviour {
 	private static void GetVersion() {
 		WebClient wc = new WebClient(); 
 		wc.Encoding = Encoding.UTF8;
-		wc.DownloadStringCompleted += wc_OpenReadCompleted;
+		wc.DownloadStringCompleted += wc_DownloadStringCompleted;
 		wc.DownloadStringAsync(new System.Uri(uriString));
 	}
 	
-	private static void wc_OpenReadCompleted(object sender, DownloadStringCompletedEventArgs e) {
+	private static void wc_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e) {
 		if (e.Error != null) {
 			Debug.Log("GetVersion Failed: " + e.Error.Message);
             return;

@@ -44,9 +44,9 @@ public class RoadControl : MonoBehaviour
             if (GUIGameOver.isEnabled == true)
             {
                 hasDestroied = true;
-                GameObject[] objRadom = GameObject.FindGameObjectsWithTag("RoadFire");
+                GameObject[] objRoadFires = GameObject.FindGameObjectsWithTag("RoadFire");
 
-                foreach (GameObject obj in objRadom)
+                foreach (GameObject obj in objRoadFires)
                 {
                     GameObject.Destroy(obj);
                 }

@@ -238,13 +238,13 @@ public class GUISelectRoad : MonoBehaviour
 			}
 		}
 
-        float time = maxOffset * 3 * Time.deltaTime;
+        float offsetStep = maxOffset * 3 * Time.deltaTime;
         if (animatStatus == -2)
         {
             shouldUpdate = true;
             if (!returnDirection)
             {
-                offsetX -= time;
+                offsetX -= offsetStep;
                 if (offsetX <= -maxOffset / 5)
                 {
                     returnDirection = true;
@@ -252,7 +252,7 @@ public class GUISelectRoad : MonoBehaviour
             }
             else if (canReturn)
             {
-                offsetX += time;
+                offsetX += offsetStep;
                 if (offsetX >= 0)
                 {
                     returnDirection = false;
@@ -265,7 +265,7 @@ public class GUISelectRoad : MonoBehaviour
         {
             shouldUpdate = true;
             
-            offsetX -= time;
+            offsetX -= offsetStep;
             if (offsetX < -maxOffset)
             {
                 selectedRoad++;
@@ -279,7 +279,7 @@ public class GUISelectRoad : MonoBehaviour
         {
             shouldUpdate = true;
             
-            offsetX += time;
+            offsetX += offsetStep;
             if (offsetX > maxOffset)
             {
                 selectedRoad--;
@@ -294,7 +294,7 @@ public class GUISelectRoad : MonoBehaviour
             shouldUpdate = true;
             if (!returnDirection)
             {
-                offsetX += time;
+                offsetX += offsetStep;
                 if (offsetX > maxOffset / 5)
                 {
                     returnDirection = true;
@@ -302,7 +302,7 @@ public class GUISelectRoad : MonoBehaviour
             }
             else if (canReturn)
             {
-                offsetX -= time;
+                offsetX -= offsetStep;
                 if (offsetX <= 0)
                 {
                     returnDirection = false;
@@ -624,21 +624,21 @@ public class GUISelectRoad : MonoBehaviour
 			bool isLocked = (Config.roadLockStatus & (1 << selectedRoad)) == 0;
 			if(isLocked)
 			{
-                string sUnlockCannotJizhe =string.Empty;
+                string sUnlockPlace =string.Empty;
 
                 switch (StaticConfig.Road[selectedRoad].UnlockCondition)
                 {
                     case 2:
-                        sUnlockCannotJizhe = Config.isChineseLanguage ? "前两名" : "2nd";
+                        sUnlockPlace = Config.isChineseLanguage ? "前两名" : "2nd";
                         break;
                     case 3:
-                        sUnlockCannotJizhe = Config.isChineseLanguage ? "前三甲" : "3rd";
+                        sUnlockPlace = Config.isChineseLanguage ? "前三甲" : "3rd";
                         break;
                     default:
-                        sUnlockCannotJizhe = Config.isChineseLanguage ? "冠军" : "1st";
+                        sUnlockPlace = Config.isChineseLanguage ? "冠军" : "1st";
                         break;
                 }
-                currRoadDesc = string.Format(StaticConfig.Road[selectedRoad].Description, sUnlockCannotJizhe, StaticConfig.Road[selectedRoad].FormattedPrice);
+                currRoadDesc = string.Format(StaticConfig.Road[selectedRoad].Description, sUnlockPlace, StaticConfig.Road[selectedRoad].FormattedPrice);
 				
 			}
 			else
@@ -736,22 +736,22 @@ public class GUISelectRoad : MonoBehaviour
 
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string payments0 = Language.buyAppName;
-        string payments1;
+        string transactionID = Language.buyAppName;
+        string transactionText;
         if (isBuyAllRoad)
         {
-            payments1 = Language.buyItemAllRoad;
+            transactionText = Language.buyItemAllRoad;
         }
         else
         {
-            payments1 = Language.buyItemRoad + StaticConfig.Road[selectedRoad].Name;
+            transactionText = Language.buyItemRoad + StaticConfig.Road[selectedRoad].Name;
         }
         if (Debug.isDebugBuild)
         {
             price = "0.01";
         }
 
-        jo.Call("doPay",buyType, payments0,payments1,price,int.Parse(payCode));
+        jo.Call("doPay",buyType, transactionID,transactionText,price,int.Parse(payCode));
     }
 
     private void RestorePurchases()

@@ -425,20 +425,20 @@ public class GUIHomePage : MonoBehaviour
 				GameDataSys.SetBool(GameDataKey.isFirstPlay.ToString(), false);
                 GameDataSys.SetString(GameDataKey.configVersion.ToString(), Config.appVersion);
 
-				int superEnergyCount = GameDataSys.GetInt(GameDataKey.missileCount.ToString(), 0);
-				if (superEnergyCount < 5)
+				int missileCount = GameDataSys.GetInt(GameDataKey.missileCount.ToString(), 0);
+				if (missileCount < 5)
 				{
-					int boostCount     = GameDataSys.GetInt(GameDataKey.nitrogenCount.ToString(), 0);
-					int shieldCount    = GameDataSys.GetInt(GameDataKey.overshieldCount.ToString(), 0);
-					if (boostCount < 5 && shieldCount < 5)
+					int nitrogenCount   = GameDataSys.GetInt(GameDataKey.nitrogenCount.ToString(), 0);
+					int overshieldCount = GameDataSys.GetInt(GameDataKey.overshieldCount.ToString(), 0);
+					if (nitrogenCount < 5 && overshieldCount < 5)
 					{
-						superEnergyCount = 3;
-						shieldCount      = 3;
-						boostCount       = 3;
+						missileCount    = 3;
+						overshieldCount = 3;
+						nitrogenCount   = 3;
 
-						GameDataSys.SetInt(GameDataKey.missileCount.ToString(), superEnergyCount);
-						GameDataSys.SetInt(GameDataKey.overshieldCount.ToString(), shieldCount);
-						GameDataSys.SetInt(GameDataKey.nitrogenCount.ToString(), boostCount);
+						GameDataSys.SetInt(GameDataKey.missileCount.ToString(), missileCount);
+						GameDataSys.SetInt(GameDataKey.overshieldCount.ToString(), overshieldCount);
+						GameDataSys.SetInt(GameDataKey.nitrogenCount.ToString(), nitrogenCount);
 						GameDataSys.Flush();
 					}
 				}
