@@ -1,4 +1,4 @@
-// Jobs 1, 2, 3, 6 and 7: the start, the home page and its dialogs, select moto and select road.
+// The start, the home page and its dialogs, select moto and select road.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 3 ("try"), 4, 5 and the ads of 15: the update check against a server of the test's own on 127.0.0.1
+// The update check against a server of the test's own on 127.0.0.1
 // (reached as the web proxy), rate us, interstitial ads and the recommendation stand-in.
 using System;
 using System.Collections.Generic;

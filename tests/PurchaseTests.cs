@@ -1,4 +1,4 @@
-// Jobs 6, 7 (buying), 10, 13 and 14: purchases through the billing stand-in, the order results, the info dialog.
+// Purchases through the billing stand-in (select moto, select road, the buy dialog), the order results, the info dialog.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 8, 9, 11, 12 and 15: the race from select road to the game-over screen.
+// The race from select road to the game-over screen.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// 1、游戏主界面，包含了游戏选项菜单等
+/// 游戏主界面，包含了游戏选项菜单等
 /// </summary>
 public class GUIHomePage : MonoBehaviour
 {
