@@ -20,6 +20,8 @@ public static class Game
 	public static void Start()
 	{
 		RestoreStatics();
+		// The same random draws each test, whatever ran before it: a race is then the same each run.
+		UnityEngine.Random.InitState(1);
 		Debug.print = false;
 		// The update check never leaves this machine: without a test's own server, it meets a closed port.
 		if (!(System.Net.WebRequest.DefaultWebProxy is System.Net.WebProxy)) System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:9");

@@ -106,6 +106,14 @@ public class RaceTests
 		return (MotoAI)moto.GetType().GetField("motoAI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(moto);
 	}
 
+	// The heading of the waypoint that the moto's MotoAI steers by.
+	static float WaypointHeading(MotoAI ai)
+	{
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		object point = ((System.Collections.IList)typeof(MotoAI).GetField("waypoints", flags).GetValue(ai))[(int)typeof(MotoAI).GetField("currentWaypointIndex", flags).GetValue(ai)];
+		return ((Quaternion)point.GetType().GetField("rotation").GetValue(point)).eulerAngles.y;
+	}
+
 	[Fact]
 	public void AMotoTurnedAwayFromTheRoadEitherWayIsTurnedBack()
 	{
@@ -117,16 +125,13 @@ public class RaceTests
 			foreach (float turn in new[] { 150f, -150f })
 			{
 				MotoAI ai = AI(moto);
-				float heading = moto.transform.eulerAngles.y;
-				moto.transform.rotation = Quaternion.Euler(0f, heading + turn, 0f);
+				moto.transform.rotation = Quaternion.Euler(0f, WaypointHeading(ai) + turn, 0f);
 				Driver.Drive(0.5f, () => ai.IsMotoReversed);
 				Driver.Drive(0.5f, () => !ai.IsMotoReversed);
 				Assert.True(ai.IsMotoReversed);
 				Driver.Drive(8f, () => !ai.IsMotoReversed);
-				// Turned back along the road (road 1 is a circle run anticlockwise: its heading is the tangent there),
-				// within 20 degrees of a waypoint's heading that may lie a few waypoints off.
-				Vector3 p = moto.transform.position - StaticConfig.Road[0].SmallMapPosition;
-				Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(moto.transform.eulerAngles.y, Mathf.Atan2(-p.z, p.x) * Mathf.Rad2Deg)), 0f, 90f);
+				Assert.False(ai.IsMotoReversed);
+				Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(moto.transform.eulerAngles.y, WaypointHeading(ai))), 0f, 40f);
 			}
 	}
 
@@ -172,7 +177,7 @@ public class RaceTests
 	public void ComputerMotosFireAtALeadingPlayerWithADangerHint()
 	{
 		BoostAway();
-		Driver.Drive(30f, () => GUI.drawn.Any(d => d.text == "play_dangerous1"));
+		Driver.Drive(30f, () => Missile.isAfterPlayer && GUI.drawn.Any(d => d.text == "play_dangerous1"));
 		Assert.True(Missile.isComputerMissileAlive && Missile.isAfterPlayer);
 		Assert.StartsWith("missile_ComputerMoto_", GameObject.FindGameObjectsWithTag("Missile").Single().name);
 	}
@@ -180,17 +185,18 @@ public class RaceTests
 	[Fact]
 	public void APropBoxDrivenThroughAddsOneMissileOrNitrogen()
 	{
-		Game.Start();
-		Driver.StartRace(0);
-		Driver.ToTheStart();
+		// In the lead, so that no computer moto takes the boxes first; heading for a box near ahead, else along the road.
+		BoostAway();
 		Driver.Drive(45f, () => GameObject.FindGameObjectsWithTag("PropBox").Length > 0);
 		Driver.target = () =>
 		{
-			GameObject[] boxes = GameObject.FindGameObjectsWithTag("PropBox");
-			return boxes.Length == 0 ? (Vector3?)null : boxes.OrderBy(b => Vector3.Distance(b.transform.position, Driver.Moto.position)).First().transform.position;
+			Vector3 near = GameObject.FindGameObjectsWithTag("PropBox").Select(b => b.transform.position)
+				.Where(p => Driver.Moto.InverseTransformPoint(p).z > 1f && Vector3.Distance(p, Driver.Moto.position) < 40f)
+				.OrderBy(p => Vector3.Distance(p, Driver.Moto.position)).FirstOrDefault();
+			return near == Vector3.zero ? (Vector3?)null : near;
 		};
-		Driver.Drive(20f, () => Game.Labels.Contains("3+1"));
-		Assert.Contains("3+1", Game.Labels);
+		Driver.Drive(20f, () => Game.Labels.Any(l => l.EndsWith("+1")));
+		Assert.Contains(Game.Labels, l => l.EndsWith("+1"));
 	}
 
 	[Fact]
