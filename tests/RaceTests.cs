@@ -155,6 +155,14 @@ public class RaceTests
 		Assert.True(MotoControl.SpeedMS < max + 6f);
 	}
 
+	// Of the points more than ahead metres in front of the player's moto and nearer than within, the nearest, if any.
+	static Vector3? NearestAhead(IEnumerable<Vector3> points, float ahead, float within)
+	{
+		Vector3 near = points.Where(p => Driver.Moto.InverseTransformPoint(p).z > ahead && Vector3.Distance(p, Driver.Moto.position) < within)
+			.OrderBy(p => Vector3.Distance(p, Driver.Moto.position)).FirstOrDefault();
+		return near == Vector3.zero ? (Vector3?)null : near;
+	}
+
 	[Fact]
 	public void ASpeedRibbonDrivenThroughBoosts()
 	{
@@ -162,12 +170,7 @@ public class RaceTests
 		Driver.StartRace(0);
 		Driver.ToTheStart();
 		Driver.Drive(3f);
-		Driver.target = () =>
-		{
-			Vector3 ahead = GameDeployment.objRoad.GetComponentsInChildren<SpeedRibbon>().Select(r => r.transform.position)
-				.Where(p => Driver.Moto.InverseTransformPoint(p).z > 3f).OrderBy(p => Vector3.Distance(p, Driver.Moto.position)).FirstOrDefault();
-			return ahead == Vector3.zero ? (Vector3?)null : ahead;
-		};
+		Driver.target = () => NearestAhead(GameDeployment.objRoad.GetComponentsInChildren<SpeedRibbon>().Select(r => r.transform.position), 3f, float.MaxValue);
 		Driver.Drive(40f, () => Nitrogen.leftTime > 0f);
 		Assert.True(Nitrogen.leftTime > 0f);
 		Assert.Equal(3, PlayerPrefs.GetInt("nitrogenCount"));
@@ -188,15 +191,10 @@ public class RaceTests
 		// In the lead, so that no computer moto takes the boxes first; heading for a box near ahead, else along the road.
 		BoostAway();
 		Driver.Drive(45f, () => GameObject.FindGameObjectsWithTag("PropBox").Length > 0);
-		Driver.target = () =>
-		{
-			Vector3 near = GameObject.FindGameObjectsWithTag("PropBox").Select(b => b.transform.position)
-				.Where(p => Driver.Moto.InverseTransformPoint(p).z > 1f && Vector3.Distance(p, Driver.Moto.position) < 40f)
-				.OrderBy(p => Vector3.Distance(p, Driver.Moto.position)).FirstOrDefault();
-			return near == Vector3.zero ? (Vector3?)null : near;
-		};
-		Driver.Drive(20f, () => Game.Labels.Any(l => l.EndsWith("+1")));
-		Assert.Contains(Game.Labels, l => l.EndsWith("+1"));
+		Driver.target = () => NearestAhead(GameObject.FindGameObjectsWithTag("PropBox").Select(b => b.transform.position), 1f, 40f);
+		// The stored count and the one picked up: 3 missiles, or 0 nitrogen after the boosts.
+		Driver.Drive(20f, () => Game.Labels.Contains("3+1") || Game.Labels.Contains("0+1"));
+		Assert.True(Game.Labels.Contains("3+1") || Game.Labels.Contains("0+1"));
 	}
 
 	[Fact]
