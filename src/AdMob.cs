@@ -102,7 +102,7 @@ public class AdMob : MonoBehaviour
     /// 插页广告加载失败
     /// </summary>
     /// <param name="error">error.</param>
-    static void onInterstitialAdFailedToLoad(string error)
+    void onInterstitialAdFailedToLoad(string error)
     {
         adStatus = -1;
         UnityEngine.Debug.Log("------------interstitialFailedToReceiveAdEvent: " + error);
@@ -112,7 +112,7 @@ public class AdMob : MonoBehaviour
 	 * Called when a user clicks on an ad and is taken out of the application 
 	 * context (to the App Store or Safari, for example).
 	 */
-    static void interstitialLeavingApplicationEvent()
+    void interstitialLeavingApplicationEvent()
     {
         adStatus = 3;
 		UnityEngine.Debug.Log("------------interstitialLeavingApplicationEvent");
@@ -122,7 +122,7 @@ public class AdMob : MonoBehaviour
      * Called when the interstitial is finished being shown and the context is returned to
      * the Unity application
      */
-    static void interstitialDismissingScreenEventHandler()
+    void interstitialDismissingScreenEventHandler()
     {
         adStatus = 3;
     }

@@ -21,7 +21,7 @@ public class CheckForUpdates : MonoBehaviour {
 	void Start () {
 		Config.lastShowUpdatesTime = GameDataSys.GetString(GameDataKey.lastShowUpdatesTime.ToString(), string.Empty);
 
-		if (string.IsNullOrEmpty(Config.lastShowUpdatesTime) || System.DateTime.Now.DayOfYear != System.DateTime.Parse(Config.lastShowUpdatesTime).DayOfYear) {
+		if (string.IsNullOrEmpty(Config.lastShowUpdatesTime) || System.DateTime.Now.Date != System.DateTime.Parse(Config.lastShowUpdatesTime).Date) {
 			if (Debug.isDebugBuild) {
 				uriString = "http://192.168.1.109/testxml/moto_gp_update.xml";
 			} else {

@@ -84,6 +84,13 @@ public class OnlineTests
 			Commands.Run(1f);
 			Thread.Sleep(300);
 			Assert.Single(server.requests);
+
+			// Checked a year ago on the same day of the year: it is due again.
+			PlayerPrefs.SetString("lastShowUpdatesTime", new DateTime(DateTime.Now.Year - 1, 1, 1).AddDays(DateTime.Now.DayOfYear - 1).ToString());
+			PlayerPrefs.Save();
+			Game.Restart();
+			AwaitCheck(() => server.requests.Count == 2);
+			Assert.Equal(2, server.requests.Count);
 		}
 	}
 

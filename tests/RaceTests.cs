@@ -1,5 +1,6 @@
 // The race from select road to the game-over screen.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -66,6 +67,24 @@ public class RaceTests
 		Assert.Equal(prestige, PlayerPrefs.GetInt("empiricalValue"));
 		Assert.StartsWith(place + ",", PlayerPrefs.GetString("bestMingci"));
 		Assert.Equal(MotoAI.SpendTime, float.Parse(PlayerPrefs.GetString("bestTime").Split(',')[0]), 2);
+	}
+
+	[Fact]
+	public void BestTimesAreSavedAndReadAlikeOnAPhoneWithADecimalComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Game.Start();
+			PlayerPrefs.SetString("bestTime", "99.5,12.25,0,0,0,0,");
+			Driver.StartRace(0);
+			Driver.ToTheStart();
+			Driver.ToTheEnd();
+			Driver.Drive(1f);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(MotoAI.SpendTime.ToString(CultureInfo.InvariantCulture) + ",12.25,0,0,0,0,", PlayerPrefs.GetString("bestTime"));
 	}
 
 	[Fact]

@@ -134,8 +134,12 @@ namespace UnityEngine
 		internal static void Send(GameObject go, string name, object arg)
 		{
 			if (go.destroyed) return;
+			// Unity's SendMessage, as its Invoke, calls no static method.
 			foreach (Component c in go.components.ToArray())
-				if (!c.destroyed && c is MonoBehaviour) Call(c, name, arg);
+			{
+				MethodInfo m = Method(c.GetType(), name);
+				if (!c.destroyed && c is MonoBehaviour && m != null && !m.IsStatic) Call(c, name, arg);
+			}
 		}
 
 		internal static void QueueInvoke(MonoBehaviour b, string name, float delay)

@@ -406,14 +406,14 @@ public class GUIHomePage : MonoBehaviour
 			this.updatesCancelRect = new Rect(
 				Screen.width * 0.25f,
 				Screen.height * 0.72f,
-				this.updates_ok.normal.background.width * GUIConfig.scalingX,
-				this.updates_ok.normal.background.height * GUIConfig.scalingX);
-
-			this.updatesOKRect = new Rect(
-				Screen.width * 0.75f - this.updates_cancel.normal.background.width * GUIConfig.scalingX,
-				Screen.height * 0.72f,
 				this.updates_cancel.normal.background.width * GUIConfig.scalingX,
 				this.updates_cancel.normal.background.height * GUIConfig.scalingX);
+
+			this.updatesOKRect = new Rect(
+				Screen.width * 0.75f - this.updates_ok.normal.background.width * GUIConfig.scalingX,
+				Screen.height * 0.72f,
+				this.updates_ok.normal.background.width * GUIConfig.scalingX,
+				this.updates_ok.normal.background.height * GUIConfig.scalingX);
 
 			#endregion
 			

@@ -203,7 +203,7 @@ public class GUIGameOver : MonoBehaviour
 				bestTimes[i] = 0;
 				
 				if( bestTimeStrings != null && i < bestTimeStrings.Length && bestTimeStrings[i] != string.Empty){
-					bestTimes[i] = float.Parse( bestTimeStrings[i]);
+					bestTimes[i] = float.Parse( bestTimeStrings[i], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -290,7 +290,7 @@ public class GUIGameOver : MonoBehaviour
 			string dataString = string.Empty;
 			
 			foreach( float time in bestTimes){
-				dataString += time.ToString() + ",";
+				dataString += time.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 			}
 			
 			GameDataSys.SetString( GameDataKey.bestTime.ToString(), dataString);
