@@ -89,7 +89,7 @@ public class OnlineTests
 			PlayerPrefs.SetString("lastShowUpdatesTime", new DateTime(DateTime.Now.Year - 1, 1, 1).AddDays(DateTime.Now.DayOfYear - 1).ToString());
 			PlayerPrefs.Save();
 			Game.Restart();
-			AwaitCheck(() => server.requests.Count == 2);
+			AwaitCheck(() => CheckForUpdates.hasNewVersion);
 			Assert.Equal(2, server.requests.Count);
 		}
 	}
