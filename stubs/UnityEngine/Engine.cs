@@ -117,11 +117,12 @@ namespace UnityEngine
 		internal static bool Call(Component c, string name, object arg)
 		{
 			MethodInfo m = Method(c.GetType(), name);
-			if (m == null) return false;
+			// Unity calls no static method: not for its messages, SendMessage or Invoke.
+			if (m == null || m.IsStatic) return false;
 			object[] args = m.GetParameters().Length == 0 ? new object[0] : new object[] { arg == NoArg ? null : arg };
 			try
 			{
-				m.Invoke(m.IsStatic ? null : c, args);
+				m.Invoke(c, args);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -134,12 +135,8 @@ namespace UnityEngine
 		internal static void Send(GameObject go, string name, object arg)
 		{
 			if (go.destroyed) return;
-			// Unity's SendMessage, as its Invoke, calls no static method.
 			foreach (Component c in go.components.ToArray())
-			{
-				MethodInfo m = Method(c.GetType(), name);
-				if (!c.destroyed && c is MonoBehaviour && m != null && !m.IsStatic) Call(c, name, arg);
-			}
+				if (!c.destroyed && c is MonoBehaviour) Call(c, name, arg);
 		}
 
 		internal static void QueueInvoke(MonoBehaviour b, string name, float delay)
@@ -286,9 +283,7 @@ namespace UnityEngine
 				if (inv.Item3 <= Time.time)
 				{
 					invokes.Remove(inv);
-					MethodInfo m = Method(inv.Item1.GetType(), inv.Item2);
-					// Unity's Invoke calls no static method.
-					if (!inv.Item1.destroyed && m != null && !m.IsStatic) Call(inv.Item1, inv.Item2, NoArg);
+					if (!inv.Item1.destroyed) Call(inv.Item1, inv.Item2, NoArg);
 				}
 
 			foreach (string phase in new[] { "Update", "LateUpdate" })
